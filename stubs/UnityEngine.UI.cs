@@ -1,0 +1,17 @@
+// Stand-in for Unity's UI.
+namespace UnityEngine.UI;
+
+public class Text : Component
+{
+    public string text;
+}
+
+public class Image : Component
+{
+    public Sprite sprite;
+}
+
+public class Button : Component
+{
+    public bool interactable = true;
+}
